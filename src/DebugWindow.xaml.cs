@@ -11,12 +11,9 @@ namespace BrireLia.FP1.ControlPanel
 {
     public partial class DebugWindow : MahApps.Metro.Controls.MetroWindow
     {
-        /// <summary>
-        /// The constructor does not call InitializeComponent, so the XAML text box is never
-        /// created.
-        /// </summary>
         public DebugWindow()
         {
+            InitializeComponent();
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.IO.Ports;
 
 namespace BrireLia.FP1.ControlPanel
@@ -24,7 +25,7 @@ namespace BrireLia.FP1.ControlPanel
 
         /// <summary>
         /// Sends one command line and returns the answer line; no answer in time throws a
-        /// TimeoutException.
+        /// TimeoutException, an answer starting with "ERR" an IOException with its text.
         /// </summary>
         public String SendCommand(String command)
         {
@@ -32,12 +33,21 @@ namespace BrireLia.FP1.ControlPanel
             _port.WriteLine(command);
             String answer = _port.ReadLine().TrimEnd('\r');
             _onLog("< " + answer);
+            if (answer.StartsWith("ERR"))
+            {
+                throw new IOException(answer);
+            }
             return answer;
         }
 
         public String GetFirmwareName()
         {
             return SendCommand("ID");
+        }
+
+        public void ApplyPreset(FlapPresetDto preset)
+        {
+            SendCommand($"SET PRESET {preset.Brightness},{preset.FlapPosition},{preset.FlapHeaterMode}");
         }
 
         public void Close()

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.IO;
 using System.Threading.Tasks;
 
 namespace BrireLia.FP1.ControlPanel
@@ -105,9 +106,9 @@ namespace BrireLia.FP1.ControlPanel
             {
                 return device.GetFirmwareName();
             }
-            catch (TimeoutException)
+            catch (Exception ex) when (ex is TimeoutException || ex is IOException)
             {
-                _onLog("The device did not answer", true);
+                _onLog(ex.Message, true);
                 return null;
             }
             finally

@@ -11,6 +11,8 @@ namespace Stubs
     {
         public String Name { get; set; } = "BrireLia FP1 1.0";
         public byte[] Flash { get; } = new byte[32 * 1024];
+        // The fields of the last SET PRESET: brightness, flap position, heater mode.
+        public String[] Preset { get; private set; }
 
         private SerialPort _port;
         private int _address;
@@ -59,7 +61,18 @@ namespace Stubs
 
         private String answer(String line)
         {
-            return line == "ID" ? Name : "ERR";
+            String[] words = line.Split(' ');
+            String[] fields = words.Length == 3 ? words[2].Split(',') : null;
+            if (line == "ID")
+            {
+                return Name;
+            }
+            if (fields?.Length == 3 && words[0] == "SET" && words[1] == "PRESET")
+            {
+                Preset = fields;
+                return "OK";
+            }
+            return "ERR";
         }
 
         // Each command ends with 0x20; each answer is 0x14, its bytes, 0x10.

@@ -49,10 +49,12 @@ namespace BrireLia.FP1.ControlPanel.Tests
             Assert.False(_confirmAsked);
         }
 
-        [Fact]
-        public async Task OtherFirmwareIsLeftAloneWhenNotConfirmed()
+        [Theory]
+        [InlineData("Other firmware 2.0")]
+        [InlineData("ERR")]
+        public async Task OtherFirmwareIsLeftAloneWhenNotConfirmed(String answer)
         {
-            _cable.Device.Name = "Other firmware 2.0";
+            _cable.Device.Name = answer;
 
             await upload(":100000000C9434000C943E000C943E000C943E0082\n:00000001FF\n");
 
