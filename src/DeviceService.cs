@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Ports;
+using System.Linq;
 
 namespace BrireLia.FP1.ControlPanel
 {
@@ -48,6 +50,42 @@ namespace BrireLia.FP1.ControlPanel
         public void ApplyPreset(FlapPresetDto preset)
         {
             SendCommand($"SET PRESET {preset.Brightness},{preset.FlapPosition},{preset.FlapHeaterMode}");
+        }
+
+        /// <summary>
+        /// The seven LED presets, in ButtonCfg's order.
+        /// </summary>
+        public List<int> GetLedPresets()
+        {
+            return getValues("LED");
+        }
+
+        public void SetLedPresets(List<int> values)
+        {
+            setValues("LED", values);
+        }
+
+        /// <summary>
+        /// The 19 ASIAIR control values, in AsiairControlCfg's order.
+        /// </summary>
+        public List<int> GetAsiairControlCfg()
+        {
+            return getValues("ASIAIR");
+        }
+
+        public void SetAsiairControlCfg(List<int> values)
+        {
+            setValues("ASIAIR", values);
+        }
+
+        private List<int> getValues(String name)
+        {
+            return SendCommand("GET " + name).Split(',').Select(int.Parse).ToList();
+        }
+
+        private void setValues(String name, List<int> values)
+        {
+            SendCommand($"SET {name} {String.Join(",", values)}");
         }
 
         public void Close()

@@ -110,6 +110,26 @@ namespace BrireLia.FP1.ControlPanel
             }));
         }
 
+        private void btnButtonCfg_Click(object sender, RoutedEventArgs e)
+        {
+            runOnDevice(device =>
+            {
+                ButtonCfg window = new ButtonCfg(device.GetLedPresets()) { Owner = this };
+                window.OnSave += values => runOnDevice(d => d.SetLedPresets(values));
+                window.ShowDialog();
+            });
+        }
+
+        private void btnAsiairControlCfg_Click(object sender, RoutedEventArgs e)
+        {
+            runOnDevice(device =>
+            {
+                AsiairControlCfg window = new AsiairControlCfg(device.GetAsiairControlCfg()) { Owner = this };
+                window.OnSave += values => runOnDevice(d => d.SetAsiairControlCfg(values));
+                window.ShowDialog();
+            });
+        }
+
         private void btnDebug_Click(object sender, RoutedEventArgs e)
         {
             if (_debugWindow == null)

@@ -2,6 +2,7 @@
 // panel's line protocol, and acts as the board's STK500v1 bootloader for avrdude, keeping the
 // flash it is sent in memory. Start: dotnet run --project stubs/FP1Device -- <port>
 using System;
+using System.Collections.Generic;
 using System.IO.Ports;
 using System.Threading;
 
@@ -13,6 +14,11 @@ namespace Stubs
         public byte[] Flash { get; } = new byte[32 * 1024];
         // The fields of the last SET PRESET: brightness, flap position, heater mode.
         public String[] Preset { get; private set; }
+        // The values that GET gives and SET stores: 7 LED presets and 19 ASIAIR control values.
+        public Dictionary<String, String[]> Settings { get; } = new Dictionary<String, String[]>() {
+            ["LED"] = "5,20,50,100,200,500,1000".Split(','),
+            ["ASIAIR"] = "0,4097,10,20,30,40,60,80,100,150,200,250,300,400,500,600,700,800,900".Split(',')
+        };
 
         private SerialPort _port;
         private int _address;
@@ -70,6 +76,15 @@ namespace Stubs
             if (fields?.Length == 3 && words[0] == "SET" && words[1] == "PRESET")
             {
                 Preset = fields;
+                return "OK";
+            }
+            if (words.Length == 2 && words[0] == "GET" && Settings.TryGetValue(words[1], out String[] values))
+            {
+                return String.Join(",", values);
+            }
+            if (fields != null && words[0] == "SET" && Settings.TryGetValue(words[1], out values) && fields.Length == values.Length)
+            {
+                Settings[words[1]] = fields;
                 return "OK";
             }
             return "ERR";

@@ -32,6 +32,19 @@ namespace BrireLia.FP1.ControlPanel.Tests
         }
 
         [Fact]
+        public void LedPresetsAndAsiairControlCfgComeBackAsSet()
+        {
+            List<int> led = new List<int>() { 1, 2, 3, 4, 5, 6, 7 };
+            List<int> asiair = new List<int>() { 4097, 0, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27 };
+
+            _device.SetLedPresets(led);
+            _device.SetAsiairControlCfg(asiair);
+
+            Assert.Equal(led, _device.GetLedPresets());
+            Assert.Equal(asiair, _device.GetAsiairControlCfg());
+        }
+
+        [Fact]
         public void ErrAnswerRaisesItsText()
         {
             IOException error = Assert.Throws<IOException>(() => _device.ApplyPreset(new FlapPresetDto() { FlapPosition = "270,0" }));
