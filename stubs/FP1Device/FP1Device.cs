@@ -22,6 +22,7 @@ namespace Stubs
 
         private SerialPort _port;
         private int _address;
+        private volatile bool _closed;
 
         public FP1Device(String portName)
         {
@@ -39,6 +40,7 @@ namespace Stubs
 
         public void Close()
         {
+            _closed = true;
             _port.Close();
         }
 
@@ -60,7 +62,7 @@ namespace Stubs
                     }
                 }
             }
-            catch (Exception) when (!_port.IsOpen)
+            catch (Exception) when (_closed)
             {
             }
         }
