@@ -2,11 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using static System.Environment;
-using System.Windows.Resources;
-using System.Windows.Media.Animation;
-using System.Net.Sockets;
-using System.Text.Json;
 
 namespace BrireLia.FP1.ControlPanel
 {
@@ -29,7 +24,7 @@ namespace BrireLia.FP1.ControlPanel
             this.asiairDc15.Value = ledPresetList[3];
             this.asiairDc20.Value = ledPresetList[4];
             this.asiairDc25.Value = ledPresetList[5];
-            this.asiairDc30.Value = ledPresetList[6]; ;
+            this.asiairDc30.Value = ledPresetList[6];
             this.asiairDc35.Value = ledPresetList[7];
             this.asiairDc40.Value = ledPresetList[8];
             this.asiairDc45.Value = ledPresetList[9];

@@ -2,11 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using static System.Environment;
-using System.Windows.Resources;
-using System.Windows.Media.Animation;
-using System.Net.Sockets;
-using System.Text.Json;
 
 namespace BrireLia.FP1.ControlPanel
 {
@@ -25,7 +20,7 @@ namespace BrireLia.FP1.ControlPanel
             this.numericLedPreset1.Value = ledPresetList[1];
             this.numericLedPreset2.Value = ledPresetList[2];
             this.numericLedPreset3.Value = ledPresetList[3];
-            this.numericLedPreset4.Value = ledPresetList[4]; ;
+            this.numericLedPreset4.Value = ledPresetList[4];
             this.numericLedPreset5.Value = ledPresetList[5];
             this.numericLedPreset6.Value = ledPresetList[6];
         }
