@@ -16,8 +16,7 @@ namespace BrireLia.FP1.ControlPanel
         public AsiairControlCfg(List<int> ledPresetList)
         {
             InitializeComponent();
-            bool _isAsiairLedShutdownEnabled = ledPresetList[0] == 0;
-            this.chkEnableShutdownAsiairMode.IsChecked = _isAsiairLedShutdownEnabled;
+            this.chkEnableShutdownAsiairMode.IsChecked = ledPresetList[0] == 0;
             this.setSystemLabels();
 
             this.asiairDc10.Value = ledPresetList[2];

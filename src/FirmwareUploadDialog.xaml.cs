@@ -77,10 +77,9 @@ namespace BrireLia.FP1.ControlPanel
 
         private void btnBack_Click(object sender, RoutedEventArgs e)
         {
-            MainWindow parent = this._parentWindow;
             // The hide task is discarded, so the click handler returns without waiting for the
             // dialog to close.
-            _ = DialogManager.HideMetroDialogAsync(parent, this);
+            _ = DialogManager.HideMetroDialogAsync(this._parentWindow, this);
         }
 
         /// <summary>
@@ -99,7 +98,6 @@ namespace BrireLia.FP1.ControlPanel
                     writer.WriteLine(item);
                 }
                 writer.Dispose();
-                writer.Close();
             }            
         }
     }
