@@ -86,7 +86,7 @@ namespace BrireLia.FP1.ControlPanel
         /// Writes every collected log line to a chosen text file; nothing is written if the user
         /// cancels the save dialog.
         /// </summary>
-        private void btnViewLog_Click(object sender, RoutedEventArgs e)
+        private void btnSaveLog_Click(object sender, RoutedEventArgs e)
         {
             Microsoft.Win32.SaveFileDialog d = new Microsoft.Win32.SaveFileDialog();
             d.FileName = "Log_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".txt";
