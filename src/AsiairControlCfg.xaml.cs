@@ -13,29 +13,29 @@ namespace BrireLia.FP1.ControlPanel
         /// Index 0 equal to 0 means the lid closes when the panel is switched off; indices 2 to 18
         /// hold the values for 10% to 90% in 5% steps, so the list needs at least 19 entries.
         /// </summary>
-        public AsiairControlCfg(List<int> ledPresetList)
+        public AsiairControlCfg(List<int> asiairControlCfg)
         {
             InitializeComponent();
-            this.chkEnableShutdownAsiairMode.IsChecked = ledPresetList[0] == 0;
+            this.chkEnableShutdownAsiairMode.IsChecked = asiairControlCfg[0] == 0;
             this.setSystemLabels();
 
-            this.asiairDc10.Value = ledPresetList[2];
-            this.asiairDc15.Value = ledPresetList[3];
-            this.asiairDc20.Value = ledPresetList[4];
-            this.asiairDc25.Value = ledPresetList[5];
-            this.asiairDc30.Value = ledPresetList[6];
-            this.asiairDc35.Value = ledPresetList[7];
-            this.asiairDc40.Value = ledPresetList[8];
-            this.asiairDc45.Value = ledPresetList[9];
-            this.asiairDc50.Value = ledPresetList[10];
-            this.asiairDc55.Value = ledPresetList[11];
-            this.asiairDc60.Value = ledPresetList[12];
-            this.asiairDc65.Value = ledPresetList[13];
-            this.asiairDc70.Value = ledPresetList[14];
-            this.asiairDc75.Value = ledPresetList[15];
-            this.asiairDc80.Value = ledPresetList[16];
-            this.asiairDc85.Value = ledPresetList[17];
-            this.asiairDc90.Value = ledPresetList[18];
+            this.asiairDc10.Value = asiairControlCfg[2];
+            this.asiairDc15.Value = asiairControlCfg[3];
+            this.asiairDc20.Value = asiairControlCfg[4];
+            this.asiairDc25.Value = asiairControlCfg[5];
+            this.asiairDc30.Value = asiairControlCfg[6];
+            this.asiairDc35.Value = asiairControlCfg[7];
+            this.asiairDc40.Value = asiairControlCfg[8];
+            this.asiairDc45.Value = asiairControlCfg[9];
+            this.asiairDc50.Value = asiairControlCfg[10];
+            this.asiairDc55.Value = asiairControlCfg[11];
+            this.asiairDc60.Value = asiairControlCfg[12];
+            this.asiairDc65.Value = asiairControlCfg[13];
+            this.asiairDc70.Value = asiairControlCfg[14];
+            this.asiairDc75.Value = asiairControlCfg[15];
+            this.asiairDc80.Value = asiairControlCfg[16];
+            this.asiairDc85.Value = asiairControlCfg[17];
+            this.asiairDc90.Value = asiairControlCfg[18];
         }
 
         /// <summary>
